@@ -27,7 +27,7 @@ namespace WebSockets.Common
 					throw new EntityTooLargeException("Http header message too large to fit in buffer (16KB)");
                 }
 
-				maxLenght = stream.Read(buffer, position, maxBytes - position);
+				maxLenght = stream.Read(buffer, position, 1);
 				position += maxLenght;
 
 				var header = Encoding.UTF8.GetString(buffer, 0, position);
@@ -46,7 +46,7 @@ namespace WebSockets.Common
         /// <param name="stream"></param>
 		public static void WriteHttpHeader(string response, Stream stream)
 		{
-            response = response.Trim() + Environment.NewLine + Environment.NewLine;
+            response = response.Trim() + "\r\n\r\n";
 			var responseBytes = Encoding.UTF8.GetBytes(response);
 			stream.Write(responseBytes, 0, responseBytes.Length);
 		}

@@ -92,7 +92,7 @@ namespace WebSockets.Common
                 return;
             }
 
-            LogWrapper.LogError(new Exception(format));
+            LogWrapper.LogError(new Exception(string.Format(format, args)));
         }
 
         public void Error(Exception exception)

@@ -1,4 +1,3 @@
-using System;
 using System.IO;
 using System.Text;
 using WebSockets.Common;
@@ -16,6 +15,15 @@ namespace WebSockets.Common.Tests
             var stream = new MemoryStream(Encoding.UTF8.GetBytes(request));
 
             Assert.Equal(request, HttpHelper.ReadHttpHeader(stream));
+
+            var frame = new byte[] { 0x81, 0x02, 0x68, 0x69 };
+            var withFrame = new MemoryStream();
+            withFrame.Write(Encoding.UTF8.GetBytes(request));
+            withFrame.Write(frame);
+            withFrame.Position = 0;
+
+            Assert.Equal(request, HttpHelper.ReadHttpHeader(withFrame));
+            Assert.Equal(frame, new BinaryReader(withFrame).ReadBytes(8));
         }
 
         [Fact]
@@ -29,13 +37,13 @@ namespace WebSockets.Common.Tests
         }
 
         [Fact]
-        public void WriteHttpHeader_WritesTrimmedHeaderClosedByTwoNewlines()
+        public void WriteHttpHeader_WritesTrimmedHeaderClosedByTwoCrLfs()
         {
             var stream = new MemoryStream();
 
             HttpHelper.WriteHttpHeader("  HTTP/1.1 101 Switching Protocols \n", stream);
 
-            var expected = "HTTP/1.1 101 Switching Protocols" + Environment.NewLine + Environment.NewLine;
+            var expected = "HTTP/1.1 101 Switching Protocols\r\n\r\n";
             Assert.Equal(expected, Encoding.UTF8.GetString(stream.ToArray()));
         }
     }
