@@ -1,4 +1,3 @@
-using System;
 using System.IO;
 using System.Text;
 using WebSockets.Exceptions;
@@ -18,7 +17,7 @@ namespace WebSockets.Common
 			var buffer = new byte[maxBytes];
 
             var position = 0;
-            var maxLenght = 0;
+            var bytesRead = 0;
 			do
 			{
                 
@@ -27,14 +26,14 @@ namespace WebSockets.Common
 					throw new EntityTooLargeException("Http header message too large to fit in buffer (16KB)");
                 }
 
-				maxLenght = stream.Read(buffer, position, 1);
-				position += maxLenght;
+				bytesRead = stream.Read(buffer, position, 1);
+				position += bytesRead;
 
 				var header = Encoding.UTF8.GetString(buffer, 0, position);
 				if (header.EndsWith("\r\n\r\n") || header.EndsWith("\n\n"))
 					return header;
 			}
-			while (maxLenght > 0);
+			while (bytesRead > 0);
 
 			return string.Empty;
 		}
