@@ -19,8 +19,7 @@ namespace WebSockets.Common
             //[Send] -> [Receive]
             var acceptKey = GetValue(header, "Sec-WebSocket-Accept: (.*)");
 
-            var serviceTyp = (string) GetValue(header, "WebSocketServiceID: (.*)");
-            myWebsocketObj.WebSocketServiceID = serviceTyp;
+            myWebsocketObj.WebSocketServiceID = GetValue(header, "WebSocketServiceID: (.*)");
 
             bool.TryParse(GetValue(header, "SplitMessageViable: (.*)"), out myWebsocketObj._partnerSplitMessageViable);
             double.TryParse(GetValue(header, "SiMonProtocolVersion: (.*)"), out myWebsocketObj._partnerWebsocketVersion);
@@ -52,9 +51,8 @@ namespace WebSockets.Common
             var secKey = GetValue(header, "Sec-WebSocket-Key: (.*)");
 
 
-            //-- SiMon Culstering
-            var network = (string) GetValue(header, "Network: (.*)");
-            myWebsocketObj.Network = network;
+            //-- SiMon Clustering
+            myWebsocketObj.Network = GetValue(header, "Network: (.*)");
 
             bool.TryParse(GetValue(header, "IsHost: (.*)"), out myWebsocketObj.IsHost);
             if (myWebsocketObj.IsHost)
@@ -66,7 +64,7 @@ namespace WebSockets.Common
                 myWebsocketObj.mySimonClientTyp = enumSimonTyp.Viewer;
             }
 
-            var subs = (string)GetValue(header, "Subscriptions: (.*)");
+            var subs = GetValue(header, "Subscriptions: (.*)");
             myWebsocketObj.Subscriptions.AddRange(subs.Split(new string[] { "," }, StringSplitOptions.None));
 
             bool.TryParse(GetValue(header, "SplitMessageViable: (.*)"), out myWebsocketObj._partnerSplitMessageViable);
@@ -86,8 +84,7 @@ namespace WebSockets.Common
             else if (!(crossnetworks == crossnetworkNone))
             {
                 //-- Split networks
-                var temparray = crossnetworks.Split(new []{"|"}, StringSplitOptions.RemoveEmptyEntries);
-                myWebsocketObj._partnerallowedsourcenetworks.AddRange(temparray);
+                myWebsocketObj._partnerallowedsourcenetworks.AddRange(crossnetworks.Split(new []{"|"}, StringSplitOptions.RemoveEmptyEntries));
             }
 
 
