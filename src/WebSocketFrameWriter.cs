@@ -28,19 +28,19 @@ namespace WebSockets.Common
 
 				if (payload.Length < 126)
 				{
-					byte lenth = (byte)(maskBit | (byte)payload.Length);
-					memoryStream.WriteByte(lenth);
+					byte length = (byte)(maskBit | payload.Length);
+					memoryStream.WriteByte(length);
 				}
 				else if (payload.Length <= ushort.MaxValue)
 				{
-					byte lenth = (byte)(maskBit | 126);
-					memoryStream.WriteByte(lenth);
+					byte length = (byte)(maskBit | 126);
+					memoryStream.WriteByte(length);
 					BinaryReaderWriter.WriteUShort((ushort)payload.Length, memoryStream, false);
 				}
 				else
 				{
-					byte lenth = (byte)(maskBit | 127);
-					memoryStream.WriteByte(lenth);
+					byte length = (byte)(maskBit | 127);
+					memoryStream.WriteByte(length);
 					BinaryReaderWriter.WriteULong((ulong)payload.Length, memoryStream, false);
 				}
 
