@@ -11,7 +11,7 @@ namespace WebSockets.Common.Punchthrough
     {
         public string GetFormatedInfo()
         {
-            var sb = string.Format("Punchtrough:{0}{1} || {2}{3}",
+            return string.Format("Punchtrough:{0}{1} || {2}{3}",
                                    punchthroughGUID, Environment.NewLine, CurrentStep, Environment.NewLine) +
                      string.Format("Client: {0} locl:[{1}:{2}]{3}",
                                    ClientID, ClientInternalIP, ClientInternalPort, Environment.NewLine) +
@@ -21,8 +21,6 @@ namespace WebSockets.Common.Punchthrough
                                    HostID, HostInternalIP, HostInternalPort, Environment.NewLine) +
                      string.Format("                 remt:[{0}:{1}]{2}",
                                    HostExternalIP, HostExternalPort, Environment.NewLine);
-
-            return sb;
         }
 
         public string Network { get; set; }
